@@ -6,6 +6,8 @@ namespace REPOKorean;
 internal static class LocalizationManager
 {
     private const string Folder = "Localizations";
+    private const string Backup = ".bak";
+    private static bool  _installed;
     
     internal static void Install()
     {
@@ -21,6 +23,7 @@ internal static class LocalizationManager
 
         var destDir = Path.Combine(Application.streamingAssetsPath, Folder);
         
+        _installed = true;
         CopyDirectory(sourcePath, destDir);
         
         REPOKorean.Logger.LogInfo("Localization installed.");
@@ -30,18 +33,21 @@ internal static class LocalizationManager
     {
         var pluginDir   = Path.GetDirectoryName(REPOKorean.Instance.Info.Location);
         var sourceDir   = Path.Combine(pluginDir, Folder);
-        if (!Directory.Exists(sourceDir)) return;
+        // Runs once per install, so a game file put back is not deleted by the next call.
+        if (!Directory.Exists(sourceDir) || !_installed) return;
+        _installed = false;
         
         var destDir = Path.Combine(Application.streamingAssetsPath, Folder);
 
         // Deletion follows the plugin's own file list, so only paths it could have copied are
-        // removed, and a second run finds nothing to delete.
+        // removed, and a game file they replaced is put back from its backup.
         foreach (var file in Directory.GetFiles(sourceDir, "*", SearchOption.AllDirectories))
         {
             var relative   = Path.GetRelativePath(sourceDir, file);
             var installed  = Path.Combine(destDir, relative);
             
             if (File.Exists(installed)) File.Delete(installed);
+            if (File.Exists(installed + Backup)) File.Move(installed + Backup, installed);
             DeleteEmptyParents(Path.GetDirectoryName(installed), destDir);
         }
         
@@ -58,7 +64,9 @@ internal static class LocalizationManager
             var target   = Path.Combine(destination, relative);
             
             Directory.CreateDirectory(Path.GetDirectoryName(target));
-            // A game file at the same relative path is replaced.
+            // A game file at the same relative path is kept as a backup and replaced; a backup
+            // left by a run that never restored already holds the game's file.
+            if (File.Exists(target) && !File.Exists(target + Backup)) File.Move(target, target + Backup);
             File.Copy(file, target, overwrite: true);
         }
     }

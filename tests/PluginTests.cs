@@ -63,15 +63,16 @@ public class PluginTests
     }
 
     [Fact]
-    public void ShippedLocalizationsReplaceTheGamesFileAndGoWithTheirFolderOnQuit()
+    public void ShippedLocalizationsReplaceTheGamesFileUntilQuitPutsItBack()
     {
         Write(_game, "Localizations/Korean.txt", "game");
+        Start();
         var plugin = Start();
         Assert.Contains("플레이", File.ReadAllText(Path.Combine(_game, "Localizations/Korean.txt")));
         Send(plugin, "OnApplicationQuit");
-        Assert.Empty(Directory.GetFileSystemEntries(_game));
         Send(plugin, "OnDestroy");
-        Assert.True(Directory.Exists(_game));
+        Assert.Equal(["Localizations/Korean.txt"], GameFiles());
+        Assert.Equal("game", File.ReadAllText(Path.Combine(_game, "Localizations/Korean.txt")));
     }
 
     [Fact]
