@@ -63,8 +63,10 @@ public class PluginTests
     }
 
     [Fact]
-    public void ShippedLocalizationsReplaceTheGamesFileUntilQuitPutsItBack()
+    public void ShippedLocalizationsGoWithTheirFolderOnQuitAndPutBackTheGamesFile()
     {
+        Send(Start(), "OnApplicationQuit");
+        Assert.Empty(Directory.GetFileSystemEntries(_game));
         Write(_game, "Localizations/Korean.txt", "game");
         Start();
         var plugin = Start();
