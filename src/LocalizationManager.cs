@@ -17,7 +17,7 @@ internal static class LocalizationManager
         // Without the source folder nothing is copied, and Restore also returns early.
         if (!Directory.Exists(sourcePath))
         {
-            REPOKorean.Logger.LogWarning($"Localization folder not found.");
+            REPOKorean.Logger.LogWarning("Localization folder not found.");
             return;
         }
 
